@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using System.Threading;
 using System.Drawing;
 using System.ComponentModel;
 
@@ -9,7 +8,7 @@ namespace MoveForm
     public class FormMove : Component
     {
         private Form form;
-        private Thread thread;
+        private Timer timer = new Timer();
         private Rectangle lastBoard;
 
         const int Docking = 0;
@@ -31,14 +30,8 @@ namespace MoveForm
             get { return form; }
             set
             {
-                // The worker thread starts before the field is assigned. Formmove spins until form
-                // is non-null, then hooks the events, so the form must be set for the thread to
-                // ever finish.
-                Thread t = new Thread(new ThreadStart(Formmove));
-                t.Start();
-
                 form = value;
-                
+                InitializeComponent();
             }
         }
 
@@ -46,32 +39,11 @@ namespace MoveForm
         {
         }
 
-        /// <summary>
-        /// Busy-waits without sleeping until a form is assigned, then subscribes to its events once
-        /// and exits.
-        /// </summary>
-        private void Formmove()
-        {
-            while (true)
-            {
-                if (form != null)
-                {
-                    InitializeComponent();
-                    break;
-                }
-            }
-        }
-
         private void Form1_Load(object sender, EventArgs e)
         {
 
             // form1 쓰레드와의 충돌을 막는다.
-            Control.CheckForIllegalCrossThreadCalls = false;
-
-            // The polling loop runs on its own thread and moves and resizes the form directly. It
-            // relies on the cross-thread check being turned off on the line above.
-            thread = new Thread(new ThreadStart(dong));
-            thread.Start();
+            timer.Start();
         }
 
         /// <summary>
@@ -122,104 +94,44 @@ namespace MoveForm
 
         public void dong()
         {
-            // Polls continuously with no delay.
-            while (true)
+            // 종료 여부 판단하기
+            if ((form != null) && (this == null || !IsOrg))
             {
-                // 종료 여부 판단하기
-                if ((form != null) && (this == null || !IsOrg))
+                return;
+            }
+
+            if (form.WindowState != FormWindowState.Minimized)
+            {
+                // 사용자가 마우스를 폼에 갖다 대었을 때
+                if (form.Bounds.Contains(Cursor.Position))
                 {
-                    return;
-                }
-
-                if (form.WindowState != FormWindowState.Minimized)
-                {
-                    // 사용자가 마우스를 폼에 갖다 대었을 때
-                    if (form.Bounds.Contains(Cursor.Position))
+                    // 화면에서 사라졌다가 다시 나타날 때
+                    switch (dockside)
                     {
-                        // 화면에서 사라졌다가 다시 나타날 때
-                        switch (dockside)
-                        {
-                            #region Top Docking On
-                            case AnchorStyles.Top:
-                                // docking On 상태인가
-                                if (status == Docking)
-                                {
-                                    // Brings a top-docked form back down to Y = 0 when the pointer
-                                    // enters its visible strip.
-                                    form.Location = new Point(form.Location.X, 0);
-                                }
+                        #region Top Docking On
+                        case AnchorStyles.Top:
+                            // docking On 상태인가
+                            if (status == Docking)
+                            {
+                                // Brings a top-docked form back down to Y = 0 when the pointer
+                                // enters its visible strip.
+                                form.Location = new Point(form.Location.X, 0);
+                            }
 
-                                break;
-                            #endregion
+                            break;
+                        #endregion
 
-                            #region Right Docking On
-                            case AnchorStyles.Right:
-                                // docking On 상태인가
-                                if (status == Docking)
-                                {
-                                    // 붙도록 한다
-                                    form.Location = new Point(Screen.PrimaryScreen.Bounds.Width - form.Width, 1);
-                                }
-                                // 붙어 있는 상태가 아닐 때 
-                                if (!(form.Left >= Screen.PrimaryScreen.Bounds.Width - form.Width))
-                                {
-                                    // 처음 상태가 OFF 인 상태에서 사용자가 폼을 키우는가
-                                    if (IsOrg && status == OFF)
-                                    {
-                                        // 변경이 되었는가
-                                        if (!(form.Bounds.Width == lastBoard.Width && form.Bounds.Height == lastBoard.Height))
-                                        {
-                                            // 그대로 하기
-                                            form.Size = new Size(lastBoard.Width, lastBoard.Height);
-                                        }
-                                    }
-                                }
-                                break;
-                            #endregion
-
-                            #region left Docking On
-                            case AnchorStyles.Left:
-                                // docking On 상태인가
-                                if (status == Docking)
-                                    form.Location = new Point(0, 1);
-
-                                break;
-                            #endregion
-                        }
-
-                    }
-                    // 사용자가 마우스를 폼 영역에서 벗어났을 때
-                    else
-                    {
-                        switch (dockside)
-                        {
-                            #region Top Docking OFF
-                            case AnchorStyles.Top:
-                                // 높이에서 4를 뺀 만큼 위로 올려 가장자리만 보이게 한다
-                                form.Location = new Point(form.Location.X, (form.Height - 4) * -1);
-                                break;
-                            #endregion
-
-                            #region Right Docking OFF
-                            case AnchorStyles.Right:
-                                // 높이를 전체 화면을 다 차지하게 한다
-                                form.Size = new Size(form.Width, Screen.PrimaryScreen.WorkingArea.Height);
-                                // 가장자리 4픽셀만 보이게 한다 => 1은 깜빡거리지 않게 하려고
-                                form.Location = new Point(Screen.PrimaryScreen.Bounds.Width - 4, 1);
-                                break;
-                            #endregion
-
-                            #region Left Docking OFF
-                            case AnchorStyles.Left:
-                                form.Size = new Size(form.Width, Screen.PrimaryScreen.WorkingArea.Height);
-                                // For example, a 250 px wide form moves to X = -246. Y is 1 for
-                                // the same reason as on the right side.
-                                form.Location = new Point((form.Width - 4) * -1, 1);
-                                break;
-                            #endregion
-
-                            #region None
-                            case AnchorStyles.None:
+                        #region Right Docking On
+                        case AnchorStyles.Right:
+                            // docking On 상태인가
+                            if (status == Docking)
+                            {
+                                // 붙도록 한다
+                                form.Location = new Point(Screen.PrimaryScreen.Bounds.Width - form.Width, 1);
+                            }
+                            // 붙어 있는 상태가 아닐 때 
+                            if (!(form.Left >= Screen.PrimaryScreen.Bounds.Width - form.Width))
+                            {
                                 // 처음 상태가 OFF 인 상태에서 사용자가 폼을 키우는가
                                 if (IsOrg && status == OFF)
                                 {
@@ -230,19 +142,75 @@ namespace MoveForm
                                         form.Size = new Size(lastBoard.Width, lastBoard.Height);
                                     }
                                 }
-                                break;
-                            #endregion
+                            }
+                            break;
+                        #endregion
 
-                            #region 보류중
-                            case AnchorStyles.Bottom:
-                                break;
+                        #region left Docking On
+                        case AnchorStyles.Left:
+                            // docking On 상태인가
+                            if (status == Docking)
+                                form.Location = new Point(0, 1);
 
-                            case AnchorStyles.Bottom | AnchorStyles.Top:
-                                break;
-                            #endregion
-                        }
-
+                            break;
+                        #endregion
                     }
+
+                }
+                // 사용자가 마우스를 폼 영역에서 벗어났을 때
+                else
+                {
+                    switch (dockside)
+                    {
+                        #region Top Docking OFF
+                        case AnchorStyles.Top:
+                            // 높이에서 4를 뺀 만큼 위로 올려 가장자리만 보이게 한다
+                            form.Location = new Point(form.Location.X, (form.Height - 4) * -1);
+                            break;
+                        #endregion
+
+                        #region Right Docking OFF
+                        case AnchorStyles.Right:
+                            // 높이를 전체 화면을 다 차지하게 한다
+                            form.Size = new Size(form.Width, Screen.PrimaryScreen.WorkingArea.Height);
+                            // 가장자리 4픽셀만 보이게 한다 => 1은 깜빡거리지 않게 하려고
+                            form.Location = new Point(Screen.PrimaryScreen.Bounds.Width - 4, 1);
+                            break;
+                        #endregion
+
+                        #region Left Docking OFF
+                        case AnchorStyles.Left:
+                            form.Size = new Size(form.Width, Screen.PrimaryScreen.WorkingArea.Height);
+                            // For example, a 250 px wide form moves to X = -246. Y is 1 for
+                            // the same reason as on the right side.
+                            form.Location = new Point((form.Width - 4) * -1, 1);
+                            break;
+                        #endregion
+
+                        #region None
+                        case AnchorStyles.None:
+                            // 처음 상태가 OFF 인 상태에서 사용자가 폼을 키우는가
+                            if (IsOrg && status == OFF)
+                            {
+                                // 변경이 되었는가
+                                if (!(form.Bounds.Width == lastBoard.Width && form.Bounds.Height == lastBoard.Height))
+                                {
+                                    // 그대로 하기
+                                    form.Size = new Size(lastBoard.Width, lastBoard.Height);
+                                }
+                            }
+                            break;
+                        #endregion
+
+                        #region 보류중
+                        case AnchorStyles.Bottom:
+                            break;
+
+                        case AnchorStyles.Bottom | AnchorStyles.Top:
+                            break;
+                        #endregion
+                    }
+
                 }
             }
         }
@@ -278,9 +246,8 @@ namespace MoveForm
 
         private void form_FormClosed(object sender, FormClosedEventArgs e)
         {
-            // Stops the polling thread when the form closes. If the form closes before Load has
-            // run, thread is still null.
-            thread.Abort();
+            // Stops the polling when the form closes.
+            timer.Stop();
         }
 
         protected override void Dispose(bool disposing)
@@ -298,6 +265,7 @@ namespace MoveForm
             this.form.FormClosed += new FormClosedEventHandler(form_FormClosed);
             this.form.SizeChanged += new System.EventHandler(this.form_SizeChanged);
             this.form.LocationChanged += new System.EventHandler(this.form_LocationChanged);
+            this.timer.Tick += delegate { dong(); };
         }
     }
 }
