@@ -53,10 +53,21 @@ namespace MoveForm.Tests
             Cursor.Position = new Point(sw / 2, 50);
         }
 
+        private class ThreadForm : Form
+        {
+            public bool MovedFromOtherThread;
+
+            protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+            {
+                MovedFromOtherThread |= InvokeRequired;
+                base.SetBoundsCore(x, y, width, height, specified);
+            }
+        }
+
         [Fact]
         public void TopEdgeHidesAndShowsHandPlacedForm()
         {
-            Form form = new Form();
+            ThreadForm form = new ThreadForm();
             form.StartPosition = FormStartPosition.Manual;
             form.Location = new Point(300, 200);
             Run(form, (f, m) =>
@@ -69,6 +80,7 @@ namespace MoveForm.Tests
                 Expect(f, new Rectangle(100, 0, 250, 300));
                 Pump(500, () => false);
                 Assert.Equal(new Point(100, 0), f.Location);
+                Assert.False(form.MovedFromOtherThread);
             });
         }
 
@@ -140,6 +152,23 @@ namespace MoveForm.Tests
                 f.Close();
                 Assert.False(timer.Enabled);
             });
+
+            // A form whose own Load handler closes it gets FormClosed before FormMove's Load.
+            Form early = new Form();
+            early.Load += delegate { early.Close(); };
+            new FormMove().Form = early;
+            Exception thrown = null;
+            ThreadExceptionEventHandler seen = (s, e) => thrown = e.Exception;
+            Application.ThreadException += seen;
+            try
+            {
+                early.Show();
+            }
+            finally
+            {
+                Application.ThreadException -= seen;
+            }
+            Assert.Null(thrown);
         }
     }
 }
