@@ -39,7 +39,7 @@ namespace MoveForm
         {
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void form_Load(object sender, EventArgs e)
         {
 
             // form1 쓰레드와의 충돌을 막는다.
@@ -261,7 +261,7 @@ namespace MoveForm
 
         private void InitializeComponent()
         {
-            this.form.Load += new System.EventHandler(this.Form1_Load);
+            this.form.Load += new System.EventHandler(this.form_Load);
             this.form.FormClosed += new FormClosedEventHandler(form_FormClosed);
             this.form.SizeChanged += new System.EventHandler(this.form_SizeChanged);
             this.form.LocationChanged += new System.EventHandler(this.form_LocationChanged);
