@@ -11,8 +11,8 @@ namespace MoveForm.Tests
     // One class: the tests share the one pointer and must not run in parallel.
     public class FormMoveTests
     {
-        private static readonly int sw = Screen.PrimaryScreen.Bounds.Width;
-        private static readonly int wa = Screen.PrimaryScreen.WorkingArea.Height;
+        private static readonly int screenWidth = Screen.PrimaryScreen.Bounds.Width;
+        private static readonly int workingHeight = Screen.PrimaryScreen.WorkingArea.Height;
 
         private static void Pump(int milliseconds, Func<bool> done)
         {
@@ -50,7 +50,7 @@ namespace MoveForm.Tests
 
         private static void PointerOff()
         {
-            Cursor.Position = new Point(sw / 2, 50);
+            Cursor.Position = new Point(screenWidth / 2, 50);
         }
 
         private class ThreadForm : Form
@@ -91,10 +91,10 @@ namespace MoveForm.Tests
             {
                 PointerOff();
                 f.Location = new Point(0, 200);
-                Expect(f, new Rectangle(-(f.Width - 4), 1, 250, wa));
+                Expect(f, new Rectangle(-(f.Width - 4), 1, 250, workingHeight));
 
                 Cursor.Position = new Point(1, 300);
-                Expect(f, new Rectangle(0, 1, 250, wa));
+                Expect(f, new Rectangle(0, 1, 250, workingHeight));
             });
         }
 
@@ -104,11 +104,11 @@ namespace MoveForm.Tests
             Run(new Form(), (f, m) =>
             {
                 PointerOff();
-                f.Location = new Point(sw - f.Width, 200);
-                Expect(f, new Rectangle(sw - 4, 1, 250, wa));
+                f.Location = new Point(screenWidth - f.Width, 200);
+                Expect(f, new Rectangle(screenWidth - 4, 1, 250, workingHeight));
 
-                Cursor.Position = new Point(sw - 2, 300);
-                Expect(f, new Rectangle(sw - f.Width, 1, 250, wa));
+                Cursor.Position = new Point(screenWidth - 2, 300);
+                Expect(f, new Rectangle(screenWidth - f.Width, 1, 250, workingHeight));
             });
         }
 
@@ -135,7 +135,7 @@ namespace MoveForm.Tests
 
                 PointerOff();
                 f.Location = new Point(0, 200);
-                Expect(f, new Rectangle(-(f.Width - 4), 1, 300, wa));
+                Expect(f, new Rectangle(-(f.Width - 4), 1, 300, workingHeight));
 
                 f.Location = new Point(400, 300);
                 Expect(f, new Rectangle(400, 300, 300, 350));
